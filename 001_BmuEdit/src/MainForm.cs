@@ -623,6 +623,10 @@ namespace BmuEdit
                 GroupJumpMenuItem.Tag = ListedItem;
                 GroupJumpMenuItem.Click += new System.EventHandler(this.ItemContextMenuItemGroupJump_Click);
                 NewItemContextMenu.Items.Add(GroupJumpMenuItem);
+                ToolStripItem HelpLaunchMenuItem = new System.Windows.Forms.ToolStripMenuItem("&Help");
+                HelpLaunchMenuItem.Tag = ListedItem;
+                HelpLaunchMenuItem.Click += new System.EventHandler(this.ItemContextMenuItemHelpLaunch_Click);
+                NewItemContextMenu.Items.Add(HelpLaunchMenuItem);
                 ListedItem.ContextMenuStrip = NewItemContextMenu;
 
                 ItemsGridView.Rows.Add(ListedItem);

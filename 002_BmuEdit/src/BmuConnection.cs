@@ -106,7 +106,7 @@ namespace BmuEdit
         public void SelectCurve(Common.eBmuCurveSel eBmuCurveSel)
         {
             bool fCurveASelected = false;
-            if (eBmuCurveSel == Common.eBmuCurveSel.CurveA)
+            if (eBmuCurveSel == Common.eBmuCurveSel.eVariable)
             {
                 fCurveASelected = true;
             }

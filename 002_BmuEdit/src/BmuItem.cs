@@ -3,14 +3,6 @@ using System.Collections.Generic;
 
 namespace BmuEdit
 {
-	//This defines, for example, page 0 or page 1
-	public interface BmuItemSource
-	{
-		BmuItemDef ItemDef { get; }			//Description of the BMU version, what items are available, etc.
-		bool Dirty { get; set; }			//Have we editted the BMU since the last save?
-		bool Local { get; }					//Is the server running on the local system?  If so, certain media transfer operations should be preferred
-	}
-
 	//This class defines a BMU variable - enumerated state, actuator state, etc.
 	public abstract class BmuItem : System.ICloneable
 	{

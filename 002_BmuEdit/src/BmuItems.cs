@@ -27,7 +27,7 @@ namespace BmuEdit
             if (this.EnumGroupName == null)
                 return GetRawValue(idx).ToString();
 
-            BmuEditEnumGroup e = Environment.ItemDef.GetEnumGroup(this.EnumGroupName);
+            BmuEnumGroup e = Environment.ItemDef.GetEnumGroup(this.EnumGroupName);
             return e.GetEnum((int)GetInt16Val(idx)).Name;
         }
 
@@ -36,7 +36,7 @@ namespace BmuEdit
             if (this.EnumGroupName == null)
                 return GetStringValue(idx);
 
-            BmuEditEnumGroup e = Environment.ItemDef.GetEnumGroup(this.EnumGroupName);
+            BmuEnumGroup e = Environment.ItemDef.GetEnumGroup(this.EnumGroupName);
             return e.GetEnum((int)GetInt16Val(idx)).DisplayName;
         }
 
