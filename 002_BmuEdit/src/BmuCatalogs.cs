@@ -53,6 +53,20 @@ namespace BmuEditLibrary
 			grid.Tag = file;
 			grid.CellValueChanged -= ItemGrid_CellValueChanged;
 			grid.CellValueChanged += ItemGrid_CellValueChanged;
+			grid.CellMouseClick -= ItemGrid_CellMouseClick;
+			grid.CellMouseClick += ItemGrid_CellMouseClick;
+		}
+
+		/// <summary>
+		/// Opens a row's context menu on a right click, which Mono's grid does not do by itself.
+		/// </summary>
+		private static void ItemGrid_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+		{
+			if (e.Button != MouseButtons.Right || e.RowIndex < 0)
+				return;
+			ContextMenuStrip Menu = ((DataGridView)sender).Rows[e.RowIndex].ContextMenuStrip;
+			if (Menu != null && !Menu.Visible)
+				Menu.Show(Cursor.Position);
 		}
 
 		/// <summary>
