@@ -40,11 +40,6 @@ namespace BmuEdit.Tests
             form.DialogResult = DialogResult.OK;
         }
 
-        static IEnumerable<Control> All(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-        }
-
         public void Dispose()
         {
             Main.Dispose();
@@ -99,12 +94,7 @@ namespace BmuEdit.Tests
             BmuItemEnvironment changed = BmuItemDef.GetItemDef(1).NewDefaultPersistentEnvironment();
             changed.GetItem("pPurgeTime").SetStringValue(0, "45");
             BmuCsv.WriteCsv(path2, changed);
-            // Mono's file dialog: type the path into its file-name box and press Open.
-            Ui.WithModals(() => Ui.Click(Main, "ToolStripMenuItemCompareFiles_Click"), f =>
-            {
-                All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path2;
-                All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
-            });
+            Ui.WithModals(() => Ui.Click(Main, "ToolStripMenuItemCompareFiles_Click"), f => Ui.ChooseFile(f, path2));
             string[] lines = Report("Comparison Results");
             Assert.Contains("File B (Disk): local2.bmu", lines);
             Assert.Contains("    File B: 45", lines);

@@ -20,8 +20,7 @@ namespace BmuEdit.Tests
             {
                 if (Ui.MessageText(dialog) != null)
                     return;
-                dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                Ui.ChooseFile(dialog, path);
             });
         }
 
