@@ -95,6 +95,7 @@ namespace BmuEditLibrary
 				NewItem.SetStringValues(Values);
 				for (int i = 0; i < NewItem.ValueCount; i++)
 					NewItem.CheckMinMax(i);
+				ValueText(NewItem); // a number outside an enum item's list has no name: refused here
 				File.PutItem(NewItem);
 				Item = NewItem;
 			}

@@ -111,6 +111,13 @@ namespace BmuEdit.Tests
                 Assert.Equal("20", cell.Value);
                 Assert.Equal("20", doc.GetItem("pPurgeTime").GetStringValue(0));
             }
+            // a number in place of a servo function name is outside the list
+            Select(form, "Servos");
+            cell = Row(form, "3.1").Cells[MainForm._nValueCol];
+            string functions = (string)cell.Value;
+            Assert.StartsWith("Invalid Value: ", Ui.WithModals(() => cell.Value = "20" + functions.Substring(4)).Single());
+            Assert.Equal(functions, cell.Value);
+            Assert.Equal("None", doc.GetItem("pServoFunction").GetStringValue(0));
             CloseDiscarding(form);
         }
 
