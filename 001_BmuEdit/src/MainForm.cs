@@ -267,10 +267,10 @@ namespace BmuEdit
             // the first false.
             if (ConfirmFileClose() && selVersionForm.ShowDialog() == DialogResult.OK)
             {
-                FileName = null;
                 // Builds a default-valued document for the chosen version; FileName is cleared so
                 // a later Save asks for a path.
                 File = BmuItemDef.GetItemDef(selVersionForm.SelectedVersion).NewDefaultPersistentEnvironment();
+                FileName = null;
             }
         }
 
@@ -436,7 +436,9 @@ namespace BmuEdit
                 // Imperfect files are accepted after warnings; the path joins the recent list,
                 // which is saved to the registry straight away.
                 OpenedFile OpenedFile = QueryFileSelection(true);
-                if (OpenedFile != null)
+                // A file that fails to open leaves the current document and the recent list as
+                // they were.
+                if (OpenedFile != null && OpenedFile.File != null)
                 {
                     File = OpenedFile.File;
                     FileName = OpenedFile.FilePath;
@@ -456,9 +458,18 @@ namespace BmuEdit
                     ToolStripMenuItemSaveAs_Click(sender, e);
                 else
                 {
-                    BmuCsv.WriteCsv(FileName, (BmuItemEnvironment)File);
-                    // Cleared after the write so closing no longer prompts for this document.
-                    File.Dirty = false;
+                    try
+                    {
+                        BmuCsv.WriteCsv(FileName, (BmuItemEnvironment)File);
+                        // Cleared after the write so closing no longer prompts for this document.
+                        File.Dirty = false;
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failed write is shown and leaves the document marked unsaved.
+                        MessageBox.Show(string.Format("Couldn't save {0}: {1}", Path.GetFileName(FileName), ex.Message),
+                            "File Save Error", MessageBoxButtons.OK);
+                    }
                 }
             }
             else
@@ -538,6 +549,16 @@ namespace BmuEdit
                     FileName = null;
                     toolStripStatusLabelStatus.Text = "";
                 }
+                else if (File != null && !File.Local)
+                {
+                    // The live connection closed above can't stay the current document: the
+                    // window goes back to its state with no document.
+                    File = null;
+                    FileName = null;
+                    EnablingPropStartup();
+                    ToolStripMenuItemEditBMUOnline.Enabled = true;
+                    ToolStripMenuItemSetSerialNumber.Enabled = false;
+                }
             }
         }
 
@@ -597,6 +618,9 @@ namespace BmuEdit
         private void RebuildItemList()
         {
             ItemsGridView.Enabled = true;
+            // Each row's own context menu goes with the row.
+            foreach (DataGridViewRow Row in ItemsGridView.Rows)
+                Row.ContextMenuStrip.Dispose();
             ItemsGridView.Rows.Clear();
             // The selected node's Name is the group key passed with the search text to
             // GenerateItemList.
@@ -1167,11 +1191,12 @@ namespace BmuEdit
                     // Draws whole groups while the next one fits: half a line plus one line per
                     // row in the body font, plus one and a half header lines. With 16-unit lines a
                     // 4-row group needs 16 * 4.5 + 1.5 * 16 = 96 units below PrintCursor;
-                    // otherwise it waits for the next page.
-                    while (PrintGroupNumber < GroupsPrintData.Count && e.MarginBounds.Bottom > 
+                    // otherwise it waits for the next page. A group taller than a page is drawn
+                    // from the top of a page.
+                    while (PrintGroupNumber < GroupsPrintData.Count && (e.MarginBounds.Bottom > 
                         PrintCursor + 
                         PrintFont.GetHeight(g) * (0.5 + GroupsPrintData[PrintGroupNumber].Columns.Count) +
-                        1.5 * PrintHeaderFont.GetHeight(g))
+                        1.5 * PrintHeaderFont.GetHeight(g) || PrintCursor == e.MarginBounds.Top))
                     {
                         string headerPath = String.Join(" > ", GroupsPrintData[PrintGroupNumber].HeaderPath.ToArray());
                         SizeF strHeaderSize = g.MeasureString(headerPath, PrintHeaderFont);
@@ -1206,12 +1231,13 @@ namespace BmuEdit
                     CurvePrintData curveData;
                     // Fit test: title line, one and a half small header lines for captions and
                     // divider, plus one small line per table row; only whole tables are drawn on a
-                    // page.
-                    while (PrintCurveNumber < PrintCurvesData.Count && e.MarginBounds.Bottom > PrintCursor +
+                    // page, and one taller than a page from the top of a page.
+                    while (PrintCurveNumber < PrintCurvesData.Count && (e.MarginBounds.Bottom > PrintCursor +
                         PrintHeaderFont.GetHeight(g) +                           //Curve Name (Title)
                         PrintHeaderFontSmall.GetHeight(g)*1.5 +                  //Points Captions and Divider Line
                         PrintCurvesData[PrintCurveNumber].Values.Count * 
-                        PrintFontSmall.GetHeight(g))                             //Table        
+                        PrintFontSmall.GetHeight(g) ||                           //Table        
+                        PrintCursor == e.MarginBounds.Top))
                     {
                         curveData = PrintCurvesData[PrintCurveNumber];
                         SizeF strHeaderSize = g.MeasureString(curveData.Name, PrintHeaderFont);
@@ -1257,8 +1283,12 @@ namespace BmuEdit
                     }
                     break;
                 case PrintSectionEnum.eServos:
-                    // The servo table is drawn whole on the current page, and the section moves on
-                    // immediately after.
+                    // The servo table is drawn whole, on the next page when it doesn't fit below
+                    // PrintCursor, and the section moves on immediately after.
+                    if (PrintCursor != e.MarginBounds.Top && e.MarginBounds.Bottom < PrintCursor +
+                        PrintHeaderFont.GetHeight(g) * 1.5 + PrintHeaderFontSmall.GetHeight(g) +
+                        PrintServoData.Values.Count * PrintFontSmall.GetHeight(g))
+                        break;
                     SizeF strServosHeaderSize = g.MeasureString(PrintServoData.Description, PrintHeaderFont);
                     g.DrawString(PrintServoData.Description, PrintHeaderFont, Brushes.Black,
                         e.MarginBounds.Left, PrintCursor);
@@ -1414,14 +1444,14 @@ namespace BmuEdit
         {
             // number is the entry's position in the recent list. A file that fails to open is
             // dropped from the list; one that opens moves to the top and becomes the current
-            // document.
+            // document. A local document with unsaved changes is replaced only if the user agrees.
+            if (!ConfirmFileClose())
+                return;
             OpenedFile OpenedFile = new OpenedFile();
             OpenedFile.File = OpenAndCheckFile(filename, true);
 
             if (OpenedFile.File == null)
             {
-                FileName = null;
-
                 // remove from list
                 mruMenu.RemoveFile(number);
             }

@@ -79,9 +79,11 @@ namespace BmuEdit
             if(addParens)
                 sb.Append('(');
 
+            // Operators of one priority group from the left, so a right operand of the same
+            // priority keeps its parentheses.
             Left.PrettyPrintInternal(env, Info.Priority, sb);
             sb.Append(" " + Info.Symbol + " ");
-            Right.PrettyPrintInternal(env, Info.Priority, sb);
+            Right.PrettyPrintInternal(env, Info.Priority + 1, sb);
 
             if(addParens)
                 sb.Append(')');

@@ -194,41 +194,47 @@ namespace BmuEdit
             {
                 SetCurveLock(true);
 
-                foreach (var curveItems in new KeyValuePair<int, List<BmuItem>>[] {
-                    new KeyValuePair<int, List<BmuItem>>(1, switchedVarIitems),
-                    new KeyValuePair<int, List<BmuItem>>(2, switchedFixedItems) })
+                // The lock is released also when a read fails or the caller stops early
+                try
                 {
-                    int SwitchSetting = curveItems.Key;
-                    List<BmuItem> itemsToRead = curveItems.Value;
-                    var ByStatus = GroupByStatus(itemsToRead);
-                    Dictionary<int, ushort> trr = new Dictionary<int, ushort>();
-
-                    //Select the appropriate curve
-                    SelectCurve(Helper.SwitchSettingToCurveSel(SwitchSetting));
-
-                    foreach (var status in ByStatus)
+                    foreach (var curveItems in new KeyValuePair<int, List<BmuItem>>[] {
+                        new KeyValuePair<int, List<BmuItem>>(1, switchedVarIitems),
+                        new KeyValuePair<int, List<BmuItem>>(2, switchedFixedItems) })
                     {
-                        string StatusRegName = status.Key;
-                        List<BmuItem> itemsWithStatus = status.Value;
-                        WaitForCurveStatusMatch(StatusRegName, (ushort)SwitchSetting);//Interlock to make sure curves are accessible
+                        int SwitchSetting = curveItems.Key;
+                        List<BmuItem> itemsToRead = curveItems.Value;
+                        var ByStatus = GroupByStatus(itemsToRead);
+                        Dictionary<int, ushort> trr = new Dictionary<int, ushort>();
 
-                        var totalList = GetAllModBusAddrs(itemsWithStatus);
-                        //Now get the actual values for those multi word items
-                        foreach (var mbitem in MBConnection.PollReadAny(totalList))
+                        //Select the appropriate curve
+                        SelectCurve(Helper.SwitchSettingToCurveSel(SwitchSetting));
+
+                        foreach (var status in ByStatus)
                         {
-                            trr[mbitem.Key] = mbitem.Value;
-                            callback(WorkUnitsCompleted++, WorkUnitsTotal);
+                            string StatusRegName = status.Key;
+                            List<BmuItem> itemsWithStatus = status.Value;
+                            WaitForCurveStatusMatch(StatusRegName, (ushort)SwitchSetting);//Interlock to make sure curves are accessible
+
+                            var totalList = GetAllModBusAddrs(itemsWithStatus);
+                            //Now get the actual values for those multi word items
+                            foreach (var mbitem in MBConnection.PollReadAny(totalList))
+                            {
+                                trr[mbitem.Key] = mbitem.Value;
+                                callback(WorkUnitsCompleted++, WorkUnitsTotal);
+                            }
+                            WaitForCurveStatusMatch(StatusRegName, (ushort)SwitchSetting);//Interlock to make sure curves are still accessible
                         }
-                        WaitForCurveStatusMatch(StatusRegName, (ushort)SwitchSetting);//Interlock to make sure curves are still accessible
-                    }
-                    foreach (BmuItem item in itemsToRead)
-                    {
-                        BmuItemValueFromModBus(item, trr);
-                        yield return item;
+                        foreach (BmuItem item in itemsToRead)
+                        {
+                            BmuItemValueFromModBus(item, trr);
+                            yield return item;
+                        }
                     }
                 }
-
-                SetCurveLock(false);
+                finally
+                {
+                    SetCurveLock(false);
+                }
             }
         }
 
@@ -345,58 +351,70 @@ namespace BmuEdit
             //This means we need to write all non-switched items, unlock the compsumption maps, uncheck the lock, then check it again and write the rest of the stuff in the same manner
             SetUsbWriteLock(true);
 
-            List<BmuItem> unswitchedItems, switchedVariableItems, switchedFixedItems;
-            GroupSwitchedItems(items, out unswitchedItems, out switchedVariableItems, out switchedFixedItems);
-
-            //Write the non-curve settings
-            //Write non-switched data first
-            var polls = MBConnection.PollsForAny(ModBusWritesForBmuItems(unswitchedItems));
-            for (int n = 0; n < polls.Count; n++)
+            // The locks are released also when a write or a status wait fails
+            try
             {
-                MBConnection.TryWritePoll(polls[n]);
-                WorkUnitsCompleted += polls[n].Size;
-                callback(WorkUnitsCompleted, WorkUnitsTotal);
-                //Sleep after every few polls to give the BMU a bit more processing time
-                if (n % 4 == 3)
+                List<BmuItem> unswitchedItems, switchedVariableItems, switchedFixedItems;
+                GroupSwitchedItems(items, out unswitchedItems, out switchedVariableItems, out switchedFixedItems);
+
+                //Write the non-curve settings
+                //Write non-switched data first
+                var polls = MBConnection.PollsForAny(ModBusWritesForBmuItems(unswitchedItems));
+                for (int n = 0; n < polls.Count; n++)
                 {
-                    Thread.Sleep(3500);
-                }
-            }
-
-            if (switchedVariableItems.Count > 0 || switchedFixedItems.Count > 0)
-            {
-                SetCurveLock(true);
-
-                foreach (var curveItems in new KeyValuePair<int, List<BmuItem>>[] {
-                    new KeyValuePair<int, List<BmuItem>>(1, switchedVariableItems),
-                    new KeyValuePair<int, List<BmuItem>>(2, switchedFixedItems) })
-                {
-                    int SwitchSetting = curveItems.Key;
-                    List<BmuItem> items2Write = curveItems.Value;
-                    var ByStatus = GroupByStatus(items2Write);
-
-                    //Select the curve
-                    SelectCurve(Helper.SwitchSettingToCurveSel(SwitchSetting));
-
-                    foreach (var status in ByStatus)
+                    MBConnection.TryWritePoll(polls[n]);
+                    WorkUnitsCompleted += polls[n].Size;
+                    callback(WorkUnitsCompleted, WorkUnitsTotal);
+                    //Sleep after every few polls to give the BMU a bit more processing time
+                    if (n % 4 == 3)
                     {
-                        string StatusRegName = status.Key;
-                        List<BmuItem> itemsWithStatus = status.Value;
-                        WaitForCurveStatusMatch(StatusRegName, (ushort)SwitchSetting);//Interlock to make sure curves are accessible
+                        Thread.Sleep(3500);
+                    }
+                }
 
-                        //Write everything with a given status
-                        foreach (var poll in MBConnection.PollsForAny(ModBusWritesForBmuItems(itemsWithStatus)))
+                if (switchedVariableItems.Count > 0 || switchedFixedItems.Count > 0)
+                {
+                    SetCurveLock(true);
+
+                    try
+                    {
+                        foreach (var curveItems in new KeyValuePair<int, List<BmuItem>>[] {
+                            new KeyValuePair<int, List<BmuItem>>(1, switchedVariableItems),
+                            new KeyValuePair<int, List<BmuItem>>(2, switchedFixedItems) })
                         {
-                            MBConnection.TryWritePoll(poll);
-                            WorkUnitsCompleted += poll.Size;
-                            callback(WorkUnitsCompleted, WorkUnitsTotal);
-                        }
-                    }//next status
-                }//next curve
+                            int SwitchSetting = curveItems.Key;
+                            List<BmuItem> items2Write = curveItems.Value;
+                            var ByStatus = GroupByStatus(items2Write);
 
-                SetCurveLock(false);
-            }//if switched
-            SetUsbWriteLock(false);
+                            //Select the curve
+                            SelectCurve(Helper.SwitchSettingToCurveSel(SwitchSetting));
+
+                            foreach (var status in ByStatus)
+                            {
+                                string StatusRegName = status.Key;
+                                List<BmuItem> itemsWithStatus = status.Value;
+                                WaitForCurveStatusMatch(StatusRegName, (ushort)SwitchSetting);//Interlock to make sure curves are accessible
+
+                                //Write everything with a given status
+                                foreach (var poll in MBConnection.PollsForAny(ModBusWritesForBmuItems(itemsWithStatus)))
+                                {
+                                    MBConnection.TryWritePoll(poll);
+                                    WorkUnitsCompleted += poll.Size;
+                                    callback(WorkUnitsCompleted, WorkUnitsTotal);
+                                }
+                            }//next status
+                        }//next curve
+                    }
+                    finally
+                    {
+                        SetCurveLock(false);
+                    }
+                }//if switched
+            }
+            finally
+            {
+                SetUsbWriteLock(false);
+            }
         }
 
         private Dictionary<string, List<BmuItem>> GroupByStatus(IEnumerable<BmuItem> items)

@@ -232,7 +232,7 @@ namespace BmuEdit
             UInt16[] outp = new UInt16[ValueCount * 2];
             for (int i = 0, w = 0; i < ValueCount; i++, w += 2)
             {
-                uint l = Convert.ToUInt32(GetRawValue(i));
+                uint l = (uint)Convert.ToInt64(GetRawValue(i));
                 outp[w] = (UInt16)l;
                 outp[w + 1] = (UInt16)(l >> 16);
             }
@@ -244,7 +244,8 @@ namespace BmuEdit
             for (int i = 0, w = 0; i < arr.Length / 2; i++, w += 2)
             {
                 UInt32 val = (UInt32)arr[w] + (((UInt32)arr[w + 1]) << 16);
-                SetRawValue(i, (T)Convert.ChangeType(val, typeof(T)));
+                // A signed item takes the same 32 bits as a negative number.
+                SetRawValue(i, (T)Convert.ChangeType(typeof(T) == typeof(Int32) ? (object)(Int32)val : val, typeof(T)));
             }
         }
 
@@ -297,6 +298,11 @@ namespace BmuEdit
 		public override sbyte FromUInt16(UInt16 val)
 		{
 			return (sbyte)val;
+		}
+
+		public override UInt16 ToUInt16(sbyte val)
+		{
+			return (UInt16)val;
 		}
     }
 

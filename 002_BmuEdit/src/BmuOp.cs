@@ -472,7 +472,7 @@ namespace BmuEdit
                 }
                 catch (Exception)
                 {
-                    params_error.Add(pname_old);
+                    params_error.Add(newItem.Name);
                 }
             }
 

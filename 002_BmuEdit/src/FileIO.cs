@@ -11,15 +11,12 @@ namespace BmuEdit
         {
             int numBytes = 0;
 
-            // Try to write the file, return number of bytes written if successful
-            try{
-				System.IO.StreamWriter fFile = new System.IO.StreamWriter(sFile);
-				fFile.WriteLine(sText);
-				fFile.Close(); 
+            // Write the file, return number of bytes written; a file that can't be written throws
+            // to the caller
+				using (System.IO.StreamWriter fFile = new System.IO.StreamWriter(sFile))
+					fFile.WriteLine(sText);
 				System.IO.FileInfo fInfo   = new System.IO.FileInfo(sFile);
 				numBytes=(int) (fInfo.Length);
-   				}
-			catch{};
 
         // return info
       return numBytes;
@@ -32,13 +29,9 @@ namespace BmuEdit
        // Result variable
        string sText="";
 
-       // Read the file
-			try{
-				System.IO.StreamReader	fFile = new System.IO.StreamReader(sFile);
+       // Read the file; a file that can't be read throws to the caller
+			using (System.IO.StreamReader	fFile = new System.IO.StreamReader(sFile))
 				sText = fFile.ReadToEnd();
-				fFile.Close(); 
-   				}
-			catch{} ;
        // Returnn info
     return sText;
     }

@@ -74,7 +74,7 @@ namespace BmuEdit
         /// <returns></returns>
         public static Rule Parse(string rule)
         {
-            if (rule == null || rule == "")
+            if (rule == null || rule.Trim() == "")
                 return new TrueExpression();
 
             string[] tokens = rule.Split(new string[] { " ", "\t", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);

@@ -63,41 +63,41 @@ namespace BmuEdit
         // BMU ID
         protected static uint BMU_ID = 0x04036001;
 
-        private uint ftHandle;     // Handle of USB device
+        private IntPtr ftHandle;     // Handle of USB device
         private string SerialNumber = null;
 
         #region External Dll
         // Device Driver 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_Open(short uiPort, out uint ftHandle);
+        private static extern uint FT_Open(short uiPort, out IntPtr ftHandle);
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_OpenEx([MarshalAs(UnmanagedType.LPStr)] string pvArg1, uint dwFlags, out uint ftHandle); 
+        private static extern uint FT_OpenEx([MarshalAs(UnmanagedType.LPStr)] string pvArg1, uint dwFlags, out IntPtr ftHandle); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_Close(uint ftHandle); 
+        private static extern uint FT_Close(IntPtr ftHandle); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_Read(uint ftHandle, out byte lpBuffer, uint dwBytesToRead, out uint lpdwBytesReturned); 
+        private static extern uint FT_Read(IntPtr ftHandle, out byte lpBuffer, uint dwBytesToRead, out uint lpdwBytesReturned); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_Read(uint ftHandle, [In][Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex=2)] byte[] lpBuffer, uint dwBytesToRead, ref uint lpdwBytesReturned); 
+        private static extern uint FT_Read(IntPtr ftHandle, [In][Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex=2)] byte[] lpBuffer, uint dwBytesToRead, ref uint lpdwBytesReturned); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_Write(uint ftHandle, byte[] lpBuffer, uint dwBytesToRead, out uint lpdwBytesWritten); 
+        private static extern uint FT_Write(IntPtr ftHandle, byte[] lpBuffer, uint dwBytesToRead, out uint lpdwBytesWritten); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_SetBaudRate(uint ftHandle, uint dwBaudRate); 
+        private static extern uint FT_SetBaudRate(IntPtr ftHandle, uint dwBaudRate); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_SetDataCharacteristics(uint ftHandle, byte uWordLength, byte uStopBits, byte uParity);
+        private static extern uint FT_SetDataCharacteristics(IntPtr ftHandle, byte uWordLength, byte uStopBits, byte uParity);
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_SetFlowControl(uint ftHandle, ushort usFlowControl, byte uXon, byte uXoff); 
+        private static extern uint FT_SetFlowControl(IntPtr ftHandle, ushort usFlowControl, byte uXon, byte uXoff); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_Purge(uint ftHandle, uint dwMask); 
+        private static extern uint FT_Purge(IntPtr ftHandle, uint dwMask); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_SetTimeouts(uint ftHandle, uint dwReadTimeout, uint dwWriteTimeout); 
+        private static extern uint FT_SetTimeouts(IntPtr ftHandle, uint dwReadTimeout, uint dwWriteTimeout); 
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_GetQueueStatus(uint ftHandle, ref uint lpdwAmountInRxQueue);  
+        private static extern uint FT_GetQueueStatus(IntPtr ftHandle, ref uint lpdwAmountInRxQueue);  
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_GetStatus(uint ftHandle, ref uint lpdwAmountInRxQueue, ref uint lpdwAmountInTxQueue, ref uint lpdwEventStatus);
+        private static extern uint FT_GetStatus(IntPtr ftHandle, ref uint lpdwAmountInRxQueue, ref uint lpdwAmountInTxQueue, ref uint lpdwEventStatus);
         [DllImport("FTD2XX.dll")]
-        unsafe private static extern uint FT_SetEventNotification(uint ftHandle, uint dwEventMask, void* pvArg);
+        unsafe private static extern uint FT_SetEventNotification(IntPtr ftHandle, uint dwEventMask, void* pvArg);
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_ResetDevice(uint ftHandle);
+        private static extern uint FT_ResetDevice(IntPtr ftHandle);
         //
         //<summary>
         // Get Device Info List
@@ -105,7 +105,7 @@ namespace BmuEdit
         [DllImport("FTD2XX.dll")]
         public static extern uint FT_CreateDeviceInfoList(out uint lpdwNumDevs);
         [DllImport("FTD2XX.dll")]
-        private static extern uint FT_GetDeviceInfoDetail(uint dwIndex, out uint lpdwFlags, out uint lpdwType, out uint lpdwID, out uint lpdwLocId, [MarshalAs(UnmanagedType.LPStr)]StringBuilder pcSerialNumber, [MarshalAs(UnmanagedType.LPStr)]StringBuilder pcDescription, out uint ftHandle);
+        private static extern uint FT_GetDeviceInfoDetail(uint dwIndex, out uint lpdwFlags, out uint lpdwType, out uint lpdwID, out uint lpdwLocId, [MarshalAs(UnmanagedType.LPStr)]StringBuilder pcSerialNumber, [MarshalAs(UnmanagedType.LPStr)]StringBuilder pcDescription, out IntPtr ftHandle);
         #endregion
   
         /// <summary>
@@ -128,7 +128,7 @@ namespace BmuEdit
             public uint LocId;
             public StringBuilder SerialNumber = new StringBuilder(16); 
             public StringBuilder Description = new StringBuilder(64); 
-            public uint ftHandle;
+            public IntPtr ftHandle;
         }
         /// <summary>
         /// Get all attached usb devices

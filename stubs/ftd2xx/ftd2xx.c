@@ -3,6 +3,7 @@
    Only the functions UsbCsWrapper calls. Build: cc -shared -fPIC -o libFTD2XX.so ftd2xx.c */
 #include <arpa/inet.h>
 #include <netdb.h>
+#include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -14,6 +15,8 @@
 #define FT_DEVICE_NOT_OPENED 3
 #define FT_IO_ERROR 4
 
+typedef void *FT_HANDLE; /* pointer-sized, as UsbCsWrapper keeps it */
+
 unsigned FT_CreateDeviceInfoList(unsigned *numDevs)
 {
     *numDevs = 1;
@@ -21,7 +24,7 @@ unsigned FT_CreateDeviceInfoList(unsigned *numDevs)
 }
 
 unsigned FT_GetDeviceInfoDetail(unsigned index, unsigned *flags, unsigned *type, unsigned *id, unsigned *locId,
-                                char *serialNumber, char *description, unsigned *handle)
+                                char *serialNumber, char *description, FT_HANDLE *handle)
 {
     *flags = 0;
     *type = 0;
@@ -29,12 +32,12 @@ unsigned FT_GetDeviceInfoDetail(unsigned index, unsigned *flags, unsigned *type,
     *locId = 0;
     strcpy(serialNumber, "BMU00001");
     strcpy(description, "BMU");
-    *handle = 0;
+    *handle = NULL;
     return FT_OK;
 }
 
-/* The handle is the socket's file descriptor: UsbCsWrapper keeps it in a 32-bit number. */
-unsigned FT_OpenEx(const char *arg, unsigned flags, unsigned *handle)
+/* The handle is the socket's file descriptor. */
+unsigned FT_OpenEx(const char *arg, unsigned flags, FT_HANDLE *handle)
 {
     char host[256] = "127.0.0.1", *port = "5020", *colon;
     const char *addr = getenv("BMU_ADDR");
@@ -60,30 +63,30 @@ unsigned FT_OpenEx(const char *arg, unsigned flags, unsigned *handle)
         return FT_DEVICE_NOT_OPENED;
     }
     freeaddrinfo(res);
-    *handle = (unsigned)fd;
+    *handle = (FT_HANDLE)(intptr_t)fd;
     return FT_OK;
 }
 
-unsigned FT_SetTimeouts(unsigned handle, unsigned readTimeout, unsigned writeTimeout)
+unsigned FT_SetTimeouts(FT_HANDLE handle, unsigned readTimeout, unsigned writeTimeout)
 {
     struct timeval tv = {readTimeout / 1000, (readTimeout % 1000) * 1000};
-    setsockopt((int)handle, SOL_SOCKET, SO_RCVTIMEO, &tv, sizeof tv);
+    setsockopt((int)(intptr_t)handle, SOL_SOCKET, SO_RCVTIMEO, &tv, sizeof tv);
     return FT_OK;
 }
 
-unsigned FT_SetBaudRate(unsigned handle, unsigned baudRate) { return FT_OK; }
+unsigned FT_SetBaudRate(FT_HANDLE handle, unsigned baudRate) { return FT_OK; }
 
-unsigned FT_SetDataCharacteristics(unsigned handle, unsigned char wordLength, unsigned char stopBits,
+unsigned FT_SetDataCharacteristics(FT_HANDLE handle, unsigned char wordLength, unsigned char stopBits,
                                    unsigned char parity) { return FT_OK; }
 
-unsigned FT_SetFlowControl(unsigned handle, unsigned short flowControl, unsigned char xon, unsigned char xoff)
+unsigned FT_SetFlowControl(FT_HANDLE handle, unsigned short flowControl, unsigned char xon, unsigned char xoff)
 {
     return FT_OK;
 }
 
-unsigned FT_Write(unsigned handle, unsigned char *buffer, unsigned count, unsigned *written)
+unsigned FT_Write(FT_HANDLE handle, unsigned char *buffer, unsigned count, unsigned *written)
 {
-    ssize_t n = send((int)handle, buffer, count, MSG_NOSIGNAL);
+    ssize_t n = send((int)(intptr_t)handle, buffer, count, MSG_NOSIGNAL);
     if (n < 0)
         return FT_IO_ERROR;
     *written = (unsigned)n;
@@ -91,17 +94,17 @@ unsigned FT_Write(unsigned handle, unsigned char *buffer, unsigned count, unsign
 }
 
 /* Returns what arrives before the read timeout; after it, FT_OK with fewer (or no) bytes. */
-unsigned FT_Read(unsigned handle, unsigned char *buffer, unsigned count, unsigned *read)
+unsigned FT_Read(FT_HANDLE handle, unsigned char *buffer, unsigned count, unsigned *read)
 {
     ssize_t n;
     *read = 0;
-    while (*read < count && (n = recv((int)handle, buffer + *read, count - *read, 0)) > 0)
+    while (*read < count && (n = recv((int)(intptr_t)handle, buffer + *read, count - *read, 0)) > 0)
         *read += (unsigned)n;
     return FT_OK;
 }
 
-unsigned FT_Close(unsigned handle)
+unsigned FT_Close(FT_HANDLE handle)
 {
-    close((int)handle);
+    close((int)(intptr_t)handle);
     return FT_OK;
 }
