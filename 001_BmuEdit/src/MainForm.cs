@@ -1283,12 +1283,8 @@ namespace BmuEdit
                     }
                     break;
                 case PrintSectionEnum.eServos:
-                    // The servo table is drawn whole, on the next page when it doesn't fit below
-                    // PrintCursor, and the section moves on immediately after.
-                    if (PrintCursor != e.MarginBounds.Top && e.MarginBounds.Bottom < PrintCursor +
-                        PrintHeaderFont.GetHeight(g) * 1.5 + PrintHeaderFontSmall.GetHeight(g) +
-                        PrintServoData.Values.Count * PrintFontSmall.GetHeight(g))
-                        break;
+                    // The servo table is drawn whole on the current page, and the section moves on
+                    // immediately after.
                     SizeF strServosHeaderSize = g.MeasureString(PrintServoData.Description, PrintHeaderFont);
                     g.DrawString(PrintServoData.Description, PrintHeaderFont, Brushes.Black,
                         e.MarginBounds.Left, PrintCursor);

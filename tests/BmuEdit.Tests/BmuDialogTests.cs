@@ -157,6 +157,14 @@ namespace BmuEdit.Tests
             MainForm Form = new MainForm(null, false);
             Assert.Single(Ui.WithModals(() => Ui.Click(Form, "ToolStripMenuItemReadBmu_Click")));
             Assert.Null(File(Form));
+
+            // From online editing, the connection closed for the read is no longer the document
+            using (new SimulatedBmu(1))
+                Form = OnlineWindow(true, "General");
+            Assert.Single(Ui.WithModals(() => Ui.Click(Form, "ToolStripMenuItemReadBmu_Click")));
+            Assert.Null(File(Form));
+            Assert.False(Ui.Get<ToolStripMenuItem>(Form, "ToolStripMenuItemSetSerialNumber").Enabled);
+            Form.Close();
         }
     }
 }

@@ -137,6 +137,14 @@ namespace BmuEdit.Tests
             document.PrintController = preview;
             document.Print();
             Assert.True(preview.GetPreviewPageInfo().Length > 2);
+
+            // On pages too short for a whole table, each table is drawn from the top of a page.
+            int pages = 0;
+            document.PrintPage += (s, e) => e.Cancel = ++pages > 200;
+            document.DefaultPageSettings.Margins = new Margins(100, 100, 100, document.DefaultPageSettings.PaperSize.Height - 250);
+            document.PrintController = new PreviewPrintController();
+            document.Print();
+            Assert.InRange(pages, 3, 200);
             form.Close();
         }
     }

@@ -76,6 +76,17 @@ namespace BmuEdit.Tests
             Assert.DoesNotContain("pIgnitionTime", missing);
             Assert.Equal("30", read.GetItem("pPurgeTime").GetStringValue(0));
             Assert.Equal("20", read.GetItem("pIgnitionTime").GetStringValue(0));
+            Assert.Throws<FileNotFoundException>(() => BmuCsv.ReadCsv(Path.Combine(Path.GetTempPath(), "itemdef-missing.bmu"), out unknown, out missing));
+        }
+
+        [Fact]
+        public void NegativeSignedItemsGoToModbusWordsAndBack()
+        {
+            BmuItemSINT32 wide = new BmuItemSINT32(-5, 1, int.MinValue, int.MaxValue);
+            Assert.Equal(new ushort[] { 0xFFFB, 0xFFFF }, wide.GetWordArray());
+            wide.SetWordArray(new ushort[] { 0xFFFE, 0xFFFF });
+            Assert.Equal(-2, wide.GetRawValue(0));
+            Assert.Equal(new ushort[] { 0xFFFF }, new BmuItemSINT8(-1, 1, -128, 127).GetWordArray());
         }
 
         [Fact]
@@ -117,6 +128,8 @@ namespace BmuEdit.Tests
             env.GetItem("pFuel1Enabled").SetStringValue(0, "1");
             Assert.Equal(new[] { "Fuel 1 enabled, needs a fuel 1 valve servo", "Ignition time (s), at most 15", "Purge time (s), at least 15" },
                 CheckRules(env).Select(m => m.Split('\n')[0]).OrderBy(m => m));
+            Assert.Equal("10 - (4 - 2)", Rule.Parse("10 4 2 - -").PrettyPrint(env));
+            Assert.Equal(1, Rule.Parse(" \n").Eval(env));
         }
 
         // Sets the vServoEnabled... rule variables as BmuEnvironmentWriter does before it checks rules.

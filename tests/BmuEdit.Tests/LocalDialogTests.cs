@@ -74,6 +74,17 @@ namespace BmuEdit.Tests
             Assert.Equal("Boiler 1", shownName);
             Assert.Equal("Unit 7", saved.Unit);
             Assert.Equal("first\r\nsecond", saved.Comment);
+
+            // A save that can't be written is reported and leaves the document unsaved
+            string folder = Path.Combine(Path.GetTempPath(), "local-gone");
+            Directory.CreateDirectory(folder);
+            BmuCsv.WriteCsv(Path.Combine(folder, "gone.bmu"), (BmuItemEnvironment)File);
+            Main.Dispose();
+            Main = new MainForm(Path.Combine(folder, "gone.bmu"), false);
+            Directory.Delete(folder, true);
+            File.Dirty = true;
+            Assert.StartsWith("File Save Error: ", Ui.WithModals(() => Ui.Click(Main, "ToolStripMenuItemSave_Click")).Single());
+            Assert.True(File.Dirty);
         }
 
         [Fact]

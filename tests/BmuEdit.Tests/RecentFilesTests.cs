@@ -58,6 +58,20 @@ namespace BmuEdit.Tests
             Assert.Equal("&1 recent0.bmu", Entries(form)[0].Text);
             Assert.False(placeholder.Available);
 
+            // A file that fails to open changes neither the document nor the list.
+            BmuItemSource doc = Ui.Get<BmuItemSource>(form, "File");
+            string bad = Path.Combine(Path.GetTempPath(), "recent-bad.bmu");
+            File.WriteAllText(bad, "not a BMU file\n");
+            Assert.StartsWith("File Open Error: ", OpenThroughDialog(form, bad).Single());
+            Assert.Same(doc, Ui.Get<BmuItemSource>(form, "File"));
+            Assert.Equal(new[] { paths[0], paths[2], paths[1] }, Paths(form));
+
+            // Unsaved changes are kept when the user declines to close them.
+            doc.Dirty = true;
+            Assert.StartsWith("Confirm File Close: ", Ui.WithModals(() => Entries(form)[2].PerformClick(), box => Ui.Press(box, DialogResult.No)).Single());
+            Assert.Same(doc, Ui.Get<BmuItemSource>(form, "File"));
+            doc.Dirty = false;
+
             // Clicking an entry opens its file and moves it first; one that no longer opens goes.
             Entries(form)[2].PerformClick();
             Assert.Equal("BMU File: recent1.bmu", Ui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabelCsv").Text);
