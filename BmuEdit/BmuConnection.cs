@@ -170,11 +170,11 @@ namespace BmuEdit
             int WorkUnitsCompleted = 0;
 
             //Grouping for curves
-            List<BmuItem> unswitchedtems, switchedVarIitems, switchedFixedItems;
-            GroupSwitchedItems(items, out unswitchedtems, out switchedVarIitems, out switchedFixedItems);
+            List<BmuItem> unswitchedItems, switchedVariableItems, switchedFixedItems;
+            GroupSwitchedItems(items, out unswitchedItems, out switchedVariableItems, out switchedFixedItems);
 
             //Get all the Modbus addresses for all the items we are to read
-            var unswitchedMBTotalList = GetAllModBusAddrs(unswitchedtems);
+            var unswitchedMBTotalList = GetAllModBusAddrs(unswitchedItems);
             //Now get the actual values for those multi word items
             Dictionary<int, ushort> results = new Dictionary<int, ushort>();
             foreach (var mbitem in MBConnection.PollReadAny(unswitchedMBTotalList))
@@ -183,14 +183,14 @@ namespace BmuEdit
                 callback(WorkUnitsCompleted++, WorkUnitsTotal);
             }
             //Assign the read values to the individual items
-            foreach (BmuItem item in unswitchedtems)
+            foreach (BmuItem item in unswitchedItems)
             {
                 BmuItemValueFromModBus(item, results);
                 yield return item;
             }
 
             //If there are switched items, get them from the curves
-            if (switchedVarIitems.Count > 0 || switchedFixedItems.Count > 0)
+            if (switchedVariableItems.Count > 0 || switchedFixedItems.Count > 0)
             {
                 SetCurveLock(true);
 
@@ -198,13 +198,13 @@ namespace BmuEdit
                 try
                 {
                     foreach (var curveItems in new KeyValuePair<int, List<BmuItem>>[] {
-                        new KeyValuePair<int, List<BmuItem>>(1, switchedVarIitems),
+                        new KeyValuePair<int, List<BmuItem>>(1, switchedVariableItems),
                         new KeyValuePair<int, List<BmuItem>>(2, switchedFixedItems) })
                     {
                         int SwitchSetting = curveItems.Key;
                         List<BmuItem> itemsToRead = curveItems.Value;
                         var ByStatus = GroupByStatus(itemsToRead);
-                        Dictionary<int, ushort> trr = new Dictionary<int, ushort>();
+                        Dictionary<int, ushort> curveResults = new Dictionary<int, ushort>();
 
                         //Select the appropriate curve
                         SelectCurve(Helper.SwitchSettingToCurveSel(SwitchSetting));
@@ -219,14 +219,14 @@ namespace BmuEdit
                             //Now get the actual values for those multi word items
                             foreach (var mbitem in MBConnection.PollReadAny(totalList))
                             {
-                                trr[mbitem.Key] = mbitem.Value;
+                                curveResults[mbitem.Key] = mbitem.Value;
                                 callback(WorkUnitsCompleted++, WorkUnitsTotal);
                             }
                             WaitForCurveStatusMatch(StatusRegName, (ushort)SwitchSetting);//Interlock to make sure curves are still accessible
                         }
                         foreach (BmuItem item in itemsToRead)
                         {
-                            BmuItemValueFromModBus(item, trr);
+                            BmuItemValueFromModBus(item, curveResults);
                             yield return item;
                         }
                     }
@@ -434,7 +434,7 @@ namespace BmuEdit
         private void WaitForCurveStatusMatch(string statRegName, ushort expectedVal)
         {
             //Wait for the status to match the expected state (SAVING or LOADING)
-            ushort regVal2;
+            ushort regVal;
             int waittime = 4;
             do
             {
@@ -442,9 +442,9 @@ namespace BmuEdit
                 {
                     throw new BmuConnectionException("Could Not Access Curve Data. The BMU May not be in STANDBY.");
                 }
-                regVal2 = (ushort)GetItem(statRegName).GetInt16Val(0);
+                regVal = (ushort)GetItem(statRegName).GetInt16Val(0);
             }
-            while ((regVal2 & 0x0003) != expectedVal);
+            while ((regVal & 0x0003) != expectedVal);
         }
 
         private Dictionary<int, ushort> ModBusWritesForBmuItems(IEnumerable<BmuItem> items)

@@ -159,7 +159,7 @@ namespace BmuEdit
 			{
 				remainingItems.Clear();
 				itemsToSkip.Clear();
-				Dictionary<string, bool> detail = new Dictionary<string, bool>();
+				Dictionary<string, bool> skippedNames = new Dictionary<string, bool>();
 
 				retval = 0;
 				switchNeeded = false;
@@ -170,7 +170,7 @@ namespace BmuEdit
 					if(item.SecurityLevel > bmuSecurityLevel)
 					{
 						itemsToSkip.Add(item);
-						detail[item.Name] = true;
+						skippedNames[item.Name] = true;
 					}
 					else if(item.Switched)
 					{
@@ -182,17 +182,17 @@ namespace BmuEdit
 				{
 					foreach(BmuItem item in itemsToWriteAll)
 					{
-						if(item.Switched && !detail.ContainsKey(item.Name))
+						if(item.Switched && !skippedNames.ContainsKey(item.Name))
 						{
 							itemsToSkip.Add(item);
-							detail[item.Name] = true;
+							skippedNames[item.Name] = true;
 						}
 					}
 				}
 
 				foreach(BmuItem item in itemsToWriteAll)
 				{
-					if(!detail.ContainsKey(item.Name))
+					if(!skippedNames.ContainsKey(item.Name))
 						remainingItems.Add(item);
 				}
 

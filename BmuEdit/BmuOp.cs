@@ -58,7 +58,7 @@ namespace BmuEdit
 
         #region Private Methods
 
-        private delegate ConversionResult ConversionFunction(BmuItemEnvironment olden, BmuItemEnvironment newenv,
+        private delegate ConversionResult ConversionFunction(BmuItemEnvironment oldenv, BmuItemEnvironment newenv,
                                                         Dictionary<string, string> renameMap);
 
         static Dictionary<string, ConversionFunction> ConversionFunctions = BuildConversionFunctionDictionary();

@@ -61,7 +61,7 @@ namespace BmuEdit
         /// </summary>
         /// <param name="yByte">The 8bit value to translate into ASCII.</param>
         /// <returns>A 2 byte array containing the ASCII characters.</returns>
-		public static byte[] ByteToAcsiiHex(byte yByte)
+		public static byte[] ByteToAsciiHex(byte yByte)
         {
             byte[] ASCII = new byte [ 2 ];
 

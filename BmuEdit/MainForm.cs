@@ -628,7 +628,7 @@ namespace BmuEdit
             IEnumerable<BmuItem> BmuItems;
             // Values come from the document for local files and for leaf groups. For an online
             // document on a group with subgroups they come from the item definition. The same flag
-            // goes to ListViewItemForBmuItem.
+            // goes to GridRowForBmuItem.
             bool LocalFile = File.Local || treeViewGroups.SelectedNode.Nodes.Count == 0;
 
             if (LocalFile)
@@ -637,7 +637,7 @@ namespace BmuEdit
 
             foreach (BmuItem BmuItem in BmuItems)
             {
-                DataGridViewRow ListedItem = BmuCatalogs.ListViewItemForBmuItem(BmuItem, LocalFile);
+                DataGridViewRow ListedItem = BmuCatalogs.GridRowForBmuItem(BmuItem, LocalFile);
 
                 //add context menu to item
                 ContextMenuStrip NewItemContextMenu = new System.Windows.Forms.ContextMenuStrip();

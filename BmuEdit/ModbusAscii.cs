@@ -41,7 +41,7 @@ namespace BmuEdit
 		/// </summary>
 		private const byte _FuncReadCoils 	 = 0x01;
 		private const byte _FuncReadRegs  	 = 0x03;
-		private const byte _FuncReadCoil 	 = 0x05;
+		private const byte _FuncWriteCoil 	 = 0x05;
 		private const byte _FuncWriteReg  	 = 0x06;
 		private const byte _FuncWriteCoils 	 = 0x0F;
 		private const byte _FuncWriteRegs 	 = 0x10;
@@ -122,7 +122,7 @@ namespace BmuEdit
 
 				foreach (byte ybyt in yBufWithLRC)
 				{
-					byte[] b = Helper.ByteToAcsiiHex( ybyt );
+					byte[] b = Helper.ByteToAsciiHex( ybyt );
 
 					ModbusAsciiBuf[++ayIdx] = b[0];
 					ModbusAsciiBuf[++ayIdx] = b[1];
@@ -303,7 +303,7 @@ namespace BmuEdit
 		/// <returns></returns>
 		private bool IsCoilAddr(int addr)
 		{
-			return (addr >= 1 && addr <= 9999);
+			return (addr >= MinCoil && addr <= MaxCoil);
 		}
 
 		/// <summary>
@@ -313,7 +313,7 @@ namespace BmuEdit
 		/// <returns></returns>
 		private bool IsRegAddr(int addr)
 		{
-			return (addr >= 40001 && addr <= 49999);
+			return (addr >= MinReg && addr <= MaxReg);
 		}
 
 		/// <summary>
@@ -504,7 +504,7 @@ namespace BmuEdit
                 throw new System.ArgumentOutOfRangeException("addr", "Address must be a within the legal range for ModBus addresses");
             }
 
-			byte[] req;
+			byte[] respBuf;
 			
 			// build the modbus read coils request
 			List<byte> wbuf = new List<byte>();
@@ -522,17 +522,17 @@ namespace BmuEdit
 			byte[] resp = this.SerialConnection.ReadFromPort();
 
 			// convert from modbus ascii, also chksums on frame validity 
-			req = this.ConvertFromAscii(resp);
+			respBuf = this.ConvertFromAscii(resp);
 
-			if (req[0] > 0x80)
+			if (respBuf[0] > 0x80)
 			{
 				// Exception response
-                throw new ModBusException(req[1]);
+                throw new ModBusException(respBuf[1]);
 			}
 
             // skip the function code and the byte count, the rest is coil data
-            buf = new byte[req.Length - 2];
-		    System.Array.ConstrainedCopy(req, 2, buf, 0, buf.Length);
+            buf = new byte[respBuf.Length - 2];
+		    System.Array.ConstrainedCopy(respBuf, 2, buf, 0, buf.Length);
 
 		    return Helper.ConvertCoils(buf, count);
 		}
@@ -551,7 +551,7 @@ namespace BmuEdit
 
 			// build the modbus write coils request
             List<byte> wbuf = new List<byte>();
-			wbuf.Add(_FuncReadCoil);
+			wbuf.Add(_FuncWriteCoil);
 			wbuf.AddRange(Helper.CvtUInt16ToByte2((ushort)addr));
 			
 			// binary coil values
@@ -574,12 +574,12 @@ namespace BmuEdit
 			byte[] resp = this.SerialConnection.ReadFromPort();
 
 			// convert from modbus ascii, also chksums on frame validity 
-			byte[] req = this.ConvertFromAscii(resp);
+			byte[] respBuf = this.ConvertFromAscii(resp);
 			
-			if (req[0] > 0x80)
+			if (respBuf[0] > 0x80)
 			{
 				// Exception response, throw a modbus exception
-				throw new ModBusException(req[1]);
+				throw new ModBusException(respBuf[1]);
 			}
 			else
 			{
@@ -625,17 +625,17 @@ namespace BmuEdit
 			byte[] resp = this.SerialConnection.ReadFromPort();
 
 			// convert from modbus ascii, also chksums on frame validity 
-			byte[] req = this.ConvertFromAscii(resp);
+			byte[] respBuf = this.ConvertFromAscii(resp);
 			
-			if (req[0] > 0x80)
+			if (respBuf[0] > 0x80)
 			{
 				// Exception response, throw a modbus exception
-				throw new ModBusException(req[1]);
+				throw new ModBusException(respBuf[1]);
 			}
 			else
 			{
 				// the response echoes the function code, the addr and the number of coils set
-				nRetData = req[4];
+				nRetData = respBuf[4];
 			}
 
 			if (nRetData != numCoils)
@@ -676,12 +676,12 @@ namespace BmuEdit
 
 			// Build Modbus send
 			// Build the modbus read buffer
-			List<byte> modbus95 = new List<byte>();
-			modbus95.Add(_FuncReadRegs);
-			modbus95.AddRange(Helper.CvtUInt16ToByte2((ushort)addr));
-			modbus95.AddRange(Helper.CvtUInt16ToByte2((ushort)count));
+			List<byte> modbus = new List<byte>();
+			modbus.Add(_FuncReadRegs);
+			modbus.AddRange(Helper.CvtUInt16ToByte2((ushort)addr));
+			modbus.AddRange(Helper.CvtUInt16ToByte2((ushort)count));
 
-            byte[] modBusAsciiBuf = this.FmtIntoAscii(modbus95.ToArray());
+            byte[] modBusAsciiBuf = this.FmtIntoAscii(modbus.ToArray());
 
             // establish our buffers from serial port
             byte[] respBuf;

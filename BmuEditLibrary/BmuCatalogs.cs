@@ -188,7 +188,7 @@ namespace BmuEditLibrary
 		/// One grid row for the item. With showValue false the value cell is empty and read-only.
 		/// Enum items show no min and max.
 		/// </summary>
-		public static DataGridViewRow ListViewItemForBmuItem(BmuItem item, bool showValue)
+		public static DataGridViewRow GridRowForBmuItem(BmuItem item, bool showValue)
 		{
 			string[] Groups = new string[item.Groups.Count];
 			for (int i = 0; i < Groups.Length; i++)
