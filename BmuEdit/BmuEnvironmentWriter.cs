@@ -67,7 +67,7 @@ namespace BmuEdit
 			BmuEnumGroup servoFunctionEnumGroup = env.ItemDef.GetEnumGroup( pServoFunction.EnumGroupName );
 
 			for(int i=0; i<pServoFunction.ValueCount; i++)
-				enabledServos[servoFunctionEnumGroup.GetEnum( (int)pServoFunction.GetRawValue(i) ).Name] = true;
+				enabledServos[servoFunctionEnumGroup.GetEnum( pServoFunction.GetRawValue(i) ).Name] = true;
 
 			foreach(string enumName in servoEnabledVarMap.Keys)
 			{

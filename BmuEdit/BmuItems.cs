@@ -28,7 +28,7 @@ namespace BmuEdit
                 return GetRawValue(idx).ToString();
 
             BmuEnumGroup e = Environment.ItemDef.GetEnumGroup(this.EnumGroupName);
-            return e.GetEnum((int)GetInt16Val(idx)).Name;
+            return e.GetEnum(GetInt16Val(idx)).Name;
         }
 
         public override string GetValueDisplayString(int idx)
@@ -37,7 +37,7 @@ namespace BmuEdit
                 return GetStringValue(idx);
 
             BmuEnumGroup e = Environment.ItemDef.GetEnumGroup(this.EnumGroupName);
-            return e.GetEnum((int)GetInt16Val(idx)).DisplayName;
+            return e.GetEnum(GetInt16Val(idx)).DisplayName;
         }
 
         public override string[] GetStringValues()
@@ -343,7 +343,7 @@ namespace BmuEdit
 
         public override Int16 FromInt16(Int16 val)
         {
-            return (Int16)val;
+            return val;
         }
 		public override Int16 FromUInt16(UInt16 val)
 		{
@@ -543,7 +543,7 @@ namespace BmuEdit
 
 		public override uint FromUInt16(UInt16 val)
 		{
-            return (uint)val;
+            return val;
 		}
 
         public override string GetStringValue(int idx)
@@ -565,7 +565,7 @@ namespace BmuEdit
 
         public override Int32 FromInt16(Int16 val)
         {
-			return Convert.ToInt32((Int16)val);
+			return Convert.ToInt32(val);
         }
 
 		public override Int32 FromUInt16(UInt16 val)

@@ -29,7 +29,7 @@ namespace BmuEdit
         /// <returns></returns>
 		public static ushort CvtByte2ToUInt16(byte[] yNum)
         {
-            int iVal = (int)((yNum [ 0 ] * 256) + yNum [ 1 ]);
+            int iVal = (yNum [ 0 ] * 256) + yNum [ 1 ];
 
             return (ushort)iVal;
         }
@@ -66,7 +66,7 @@ namespace BmuEdit
             byte[] ASCII = new byte [ 2 ];
 
             byte yLowNibble  = ( byte ) ( yByte                   & 0x0F );
-            byte yHighNibble = ( byte ) ( ( byte ) ( yByte >> 4 ) & 0x0F );
+            byte yHighNibble = ( byte ) ( ( yByte >> 4 ) & 0x0F );
 
             ASCII [ 0 ] = ToHex(yHighNibble);
             ASCII [ 1 ] = ToHex(yLowNibble);
@@ -172,10 +172,10 @@ namespace BmuEdit
 			for (int idx=0; idx < vals.Length; idx++)
 			{
 				// Determine which byte in ret the coil value is in
-				int byt = (int) (idx / 8);
+				int byt = idx / 8;
 
 				// Determine the bit that needs set in the tempoary byte
-				int bit = (int) (idx % 8);
+				int bit = idx % 8;
 				byte mask = (byte) (1 << bit);
 
 					// If the bit needs set, OR it in, otherwise AND it out
