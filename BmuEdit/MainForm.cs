@@ -84,14 +84,13 @@ namespace BmuEdit
             // The help file is looked up beside the executable, and the form, the group tree and
             // the search box all open the same topic.
             helpProvider1.HelpNamespace = HelpFileName;
-            object HelpKeyWord = new object();
-            HelpKeyWord = "overview.html";
+            string HelpKeyWord = "overview.html";
             helpProvider1.SetHelpNavigator(this, HelpNavigator.Topic);
-            helpProvider1.SetHelpKeyword(this, (string)HelpKeyWord);
+            helpProvider1.SetHelpKeyword(this, HelpKeyWord);
             helpProvider1.SetHelpNavigator(treeViewGroups, HelpNavigator.Topic);
-            helpProvider1.SetHelpKeyword(treeViewGroups, (string)HelpKeyWord);
+            helpProvider1.SetHelpKeyword(treeViewGroups, HelpKeyWord);
             helpProvider1.SetHelpNavigator(textBoxSearch, HelpNavigator.Topic);
-            helpProvider1.SetHelpKeyword(textBoxSearch, (string)HelpKeyWord);
+            helpProvider1.SetHelpKeyword(textBoxSearch, HelpKeyWord);
 
             // Puts tree, grid, search and file-dependent menus in their disabled state before any
             // file is opened, so OnFileLoad below only has to turn the right ones on.
@@ -305,7 +304,7 @@ namespace BmuEdit
                             foreach (string ItemName in DifferingItems)
                             {
                                 BmuItem FirstItem = File.GetItem(ItemName);
-                                BmuItem SecondItem = ((BmuItemSet)OtherEnvironment).GetItem(ItemName);
+                                BmuItem SecondItem = OtherEnvironment.GetItem(ItemName);
                                 // Each differing item gets a heading with its first document
                                 // number in parentheses when it has one, then its values in A and
                                 // in B, then a blank line.
@@ -382,7 +381,7 @@ namespace BmuEdit
                     {
                         // Missing names are looked up in the item definition to show readable
                         // descriptions.
-                        MissingDesc.Add(((BmuItemSet)Env.ItemDef).GetItem(MissingItem).GetDescriptionDisplayString());
+                        MissingDesc.Add(Env.ItemDef.GetItem(MissingItem).GetDescriptionDisplayString());
                     }
                     MessageBox.Show(string.Format(
                         "{0} did not contain the following items, which have been initialized to their default values:\n{1}",
@@ -633,7 +632,7 @@ namespace BmuEdit
 
             if (LocalFile)
                 BmuItems = File.GetItems(ItemNamesInGroup, BmuOp.NullProgressCallback);
-            else BmuItems = ((BmuItemSet)File.ItemDef).GetItems(ItemNamesInGroup, BmuOp.NullProgressCallback);
+            else BmuItems = File.ItemDef.GetItems(ItemNamesInGroup, BmuOp.NullProgressCallback);
 
             foreach (BmuItem BmuItem in BmuItems)
             {
@@ -661,8 +660,7 @@ namespace BmuEdit
 
         private void SetListViewHelpKeyWord(string sKeyWord)
         {
-            object HelpKeyWord = new object();
-            HelpKeyWord = "p" + sKeyWord + ".html";
+            string HelpKeyWord = "p" + sKeyWord + ".html";
         }
 
         // ------- Precautionary confirm before closing -------
@@ -697,7 +695,7 @@ namespace BmuEdit
         {
             // Runs every item of the local document through RulesEngine.CheckRules; each returned
             // string is one broken rule, listed one per line in a modeless window.
-            List<string> BrokenRules = new List<string>(RulesEngine.CheckRules(((BmuItemSet)(BmuItemEnvironment)File).GetAllItems()));
+            List<string> BrokenRules = new List<string>(RulesEngine.CheckRules(((BmuItemEnvironment)File).GetAllItems()));
             if (BrokenRules.Count > 0)
             {
                 new InformationalForm()
