@@ -628,15 +628,15 @@ namespace BmuEdit
             // Values come from the document for local files and for leaf groups. For an online
             // document on a group with subgroups they come from the item definition. The same flag
             // goes to GridRowForBmuItem.
-            bool LocalFile = File.Local || treeViewGroups.SelectedNode.Nodes.Count == 0;
+            bool ShowValues = File.Local || treeViewGroups.SelectedNode.Nodes.Count == 0;
 
-            if (LocalFile)
+            if (ShowValues)
                 BmuItems = File.GetItems(ItemNamesInGroup, BmuOp.NullProgressCallback);
             else BmuItems = File.ItemDef.GetItems(ItemNamesInGroup, BmuOp.NullProgressCallback);
 
             foreach (BmuItem BmuItem in BmuItems)
             {
-                DataGridViewRow ListedItem = BmuCatalogs.GridRowForBmuItem(BmuItem, LocalFile);
+                DataGridViewRow ListedItem = BmuCatalogs.GridRowForBmuItem(BmuItem, ShowValues);
 
                 //add context menu to item
                 ContextMenuStrip NewItemContextMenu = new System.Windows.Forms.ContextMenuStrip();
@@ -776,10 +776,10 @@ namespace BmuEdit
             // the executable, at the keyword-index entry "<first document number> -
             // <description>".
             string ProgramPath = System.IO.Path.GetDirectoryName(Application.ExecutablePath);                                         
-            string CsvFileDir = String.Format("{0}\\{1}",
+            string HelpFileDir = String.Format("{0}\\{1}",
                 ProgramPath, "BMUEditHelp");
-            string CsvFileName = String.Format("BMUHelp{0}.chm", File.ItemDef.ReleaseName);
-            string CsvPath = String.Format("{0}\\{1}", CsvFileDir, CsvFileName);
+            string HelpFileName = String.Format("BMUHelp{0}.chm", File.ItemDef.ReleaseName);
+            string HelpFilePath = String.Format("{0}\\{1}", HelpFileDir, HelpFileName);
 
             string DocNum, ItemDesc, CompItemName;
             var ListedItem = ((DataGridViewRow)((ToolStripMenuItem)sender).Tag);
@@ -789,7 +789,7 @@ namespace BmuEdit
             ItemDesc = Item.Description;
             CompItemName = DocNum + " - " + ItemDesc;
 
-            Help.ShowHelp(this, CsvPath, HelpNavigator.KeywordIndex, CompItemName);
+            Help.ShowHelp(this, HelpFilePath, HelpNavigator.KeywordIndex, CompItemName);
         }
 
         /// <summary>
